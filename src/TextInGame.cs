@@ -1,0 +1,22 @@
+using TMPro;
+using UnityEngine;
+
+/// <summary>
+/// Runs in edit mode as well, so the text appears in the editor.
+/// </summary>
+[ExecuteAlways]
+public class TextInGame : MonoBehaviour
+{
+	public TextAsset textAsset;
+	public int charactersToCut;
+
+	void Start()
+	{
+		string txt = textAsset.text;
+		int cutamount = charactersToCut;
+		// charactersToCut must not exceed the text length, or Substring throws.
+		txt = txt.Substring(cutamount, txt.Length - cutamount);
+
+		GetComponent<TextMeshProUGUI>().text = txt;
+	}
+}
