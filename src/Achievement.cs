@@ -351,8 +351,8 @@ public class Achievement : MonoBehaviour
     {
         foreach (ButtonBehavior b in buttons)
         {
-            // Any state other than OFF counts as a use.
-            if (b.state != ButtonBehavior.ButtonState.OFF)
+            // Any state other than unpressed counts as a use.
+            if (b.state != ButtonBehavior.ButtonState.unpressed)
             {
                 hasUsedButton = true;
             }
@@ -370,7 +370,7 @@ public class Achievement : MonoBehaviour
     {
         foreach (ToggleBehavior t in toggles)
         {
-            if (t.state != ToggleBehavior.ToggleState.OFF)
+            if (t.state != ToggleBehavior.ToggleState.inactive)
             {
                 hasUsedToggle = true;
             }

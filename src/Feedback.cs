@@ -3,10 +3,8 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using TMPro;
-using static OptionsMenu;
 using static MusicManager;
 using static FadeControl;
-using static LocalizationManager;
 using static UnityEngine.GraphicsBuffer;
 
 /// <summary>

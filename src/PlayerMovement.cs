@@ -12,7 +12,7 @@ public class PlayerMovement : MonoBehaviour
     [Header("Readouts")]
     public LayerMask groundTypeOn;
     public MovementState state;
-    public enum MovementState { not, magnet }
+    public enum MovementState { not, magnet, falling }
     [Header("Ground Layers")]
     public LayerMask[] ground;
 
