@@ -437,7 +437,7 @@ namespace StandIn
                     return newDictionary;
             }
             Type type = value.GetType();
-            if (type.IsClass && type.IsSerializable)
+            if (type.IsClass && (type.Attributes & TypeAttributes.Serializable) != 0)
             {
                 if (map.TryGetValue(value, out var done)) return done;
                 object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
