@@ -35,6 +35,17 @@ public abstract class GameTest
         Engine.Frame();
     }
 
+    /// <summary>The example's scenes with "Level 1.1" built without its collectible, plus extra, then loaded and one frame run.</summary>
+    protected void StartLevelWith(System.Action extra)
+    {
+        Engine.AddScene("Level 1.1", () => { Scenes.Level(false); extra(); });
+        Engine.AddScene("Level 1.2", () => Scenes.Level(false));
+        Engine.AddScene("Chapter 1", Scenes.Chapter);
+        Engine.AddScene("Statistics Manager Scene", Scenes.Statistics);
+        Engine.Start(0);
+        Engine.Frame();
+    }
+
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
     protected static PlayerMovement Player(int number) => Find<PlayerMovement>("Player " + number);
