@@ -132,7 +132,11 @@ namespace UnityEngine
         public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
         public void SetInteger(string name, int value) => Set(name, value);
         public int GetInteger(string name) => parameters.TryGetValue(name, out var v) && v is int i ? i : 0;
-        public void SetTrigger(string name) => Engine.ParameterSet(this, name, true, true);
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+            Engine.ParameterSet(this, name, true, true);
+        }
 
         void Set(string name, object value)
         {
