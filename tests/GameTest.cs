@@ -46,6 +46,12 @@ public abstract class GameTest
         Engine.Frame();
     }
 
+    /// <summary>Scenes at the end of the build list that hold only a statistics loader and a Fade.</summary>
+    protected static void AddPlainScenes(params string[] names)
+    {
+        foreach (string name in names) Engine.AddScene(name, Scenes.Chapter);
+    }
+
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
     protected static PlayerMovement Player(int number) => Find<PlayerMovement>("Player " + number);
