@@ -66,4 +66,28 @@ public class LevelTests : GameTest
         Assert.Equal(0, StatisticsManager.levelDeaths);
         Assert.Equal("Level 1.2", StatisticsManager.PlayerPrefs.GetString("currentLevel"));
     }
+
+    [Fact]
+    public void WithOneDieAllDieADeathSlowsTimeZoomsOnThePlayerAndReloadsTheLevel()
+    {
+        StartLevelWith(() => GameObject.Find("Players").GetComponent<OneDieAllDie>().oneDieAllDie = true);
+        PlayerMovement before = Player(2);
+        Engine.Hold(KeyCode.A);
+        Assert.True(FramesUntil(() => before.GetComponent<Animator>().GetBool("respawning")));
+        Engine.Hold();
+        Engine.Frame(20);
+
+        CameraFollow camera = Object.FindFirstObjectByType<CameraFollow>();
+        Assert.True(camera.zoom);
+        Assert.InRange(camera.zoomTarget.x, -6f, -4.5f);
+        Assert.Equal(FadeControl.FadeState.fadingOut, Object.FindFirstObjectByType<FadeControl>().state);
+        Assert.True(Time.timeScale < 1f);
+
+        Engine.Seconds(2f);
+        Assert.Equal("Statistics Manager Scene, Level 1.1", LoadedScenes());
+        Assert.NotSame(before, Player(2));
+        Assert.Equal(1, StatisticsManager.levelDeaths);
+        Engine.Frame(2);
+        Assert.Equal(1f, Time.timeScale);
+    }
 }
