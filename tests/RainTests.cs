@@ -1,4 +1,3 @@
-using System.Linq;
 using StandIn;
 using UnityEngine;
 using UnityEngine.Tilemaps;
@@ -54,7 +53,7 @@ public class RainTests : GameTest
         Transform masks = GameObject.Find("Ground").transform;
         Assert.Equal(6, masks.childCount);
         Assert.Equal(new Vector3(0.5f, 1.5f, 0), masks.GetChild(1).position);
-        Assert.True(rain.transform.Cast<Transform>().Count(t => t.name == "Splash(Clone)") > 0);
+        Assert.NotNull(rain.transform.Find("Splash(Clone)"));
 
         Transform sheet = GameObject.Find("Rain Sheet").transform;
         Engine.Seconds(2f);

@@ -168,8 +168,6 @@ namespace UnityEngine
                 if (this is MonoBehaviour mb && mb.awoken && gameObject.activeInHierarchy) Engine.Send(mb, value ? "OnEnable" : "OnDisable");
             }
         }
-
-        public bool isActiveAndEnabled => enabledField && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -189,7 +187,7 @@ namespace UnityEngine
         public static void print(object message) => Debug.Log(message);
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentField;
         internal readonly List<Transform> children = new List<Transform>();
@@ -244,8 +242,6 @@ namespace UnityEngine
             this.position = position;
             localRotation = rotation;
         }
-
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
 
     public class YieldInstruction { }

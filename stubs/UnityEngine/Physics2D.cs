@@ -22,7 +22,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
 
         public override Bounds bounds
         {
@@ -66,7 +66,6 @@ namespace UnityEngine
     public class PhysicsMaterial2D : Object
     {
         public float bounciness;
-        public float friction = 0.4f;
     }
 
     public class Collision2D

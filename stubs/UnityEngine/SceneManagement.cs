@@ -25,10 +25,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => data?.name;
         public int buildIndex => data == null ? -1 : data.buildIndex;
-        public bool isLoaded => data != null && data.loaded;
-
-        public bool IsValid() => data != null;
-
         public static bool operator ==(Scene a, Scene b) => a.data == b.data;
         public static bool operator !=(Scene a, Scene b) => a.data != b.data;
         public override bool Equals(object other) => other is Scene s && s == this;
