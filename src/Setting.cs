@@ -23,9 +23,9 @@ public class Setting : MonoBehaviour
     {
         if(type == Type.toggle)
         {
-            // Loads the saved state into the Toggle, but toggled is left false and Update
-            // overwrites isOn with it on the next frame.
-            GetComponent<Toggle>().isOn = StatisticsManager.PlayerPrefs.GetInt(pref, 0) == 1;
+            // Loads the saved state into toggled, which Update shows on the Toggle.
+            toggled = StatisticsManager.PlayerPrefs.GetInt(pref, 0) == 1;
+            GetComponent<Toggle>().isOn = toggled;
         }
     }
 

@@ -25,6 +25,7 @@ public abstract class GameTest
         MobileControlsController.mobileMagnet = false;
         MobileControlsController.mobileMagnetHeldDown = false;
         StreamerBotEventManager.usingStreamControls = false;
+        StreamerBotEventManager.horizontal = StreamerBotEventManager.jump = StreamerBotEventManager.jumpLastFrame = 0f;
     }
 
     /// <summary>The example's build list with "Level 1.1" loaded and one frame run.</summary>

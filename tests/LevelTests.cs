@@ -24,6 +24,26 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void TheStreamControlsWalkAndJumpInsteadOfTheKeys()
+    {
+        StartExample();
+        StreamerBotEventManager.usingStreamControls = true;
+        StreamerBotEventManager.horizontal = -1;
+        Engine.Hold(KeyCode.D);
+        Engine.Frame(30);
+        Assert.Equal(-1f, Player(1).virtualAxisX);
+        Assert.True(Player(1).transform.position.x < 1.5f);
+
+        StreamerBotEventManager.horizontal = 0;
+        StreamerBotEventManager.jump = 1;
+        StreamerBotEventManager.jumpLastFrame = 1;
+        Engine.Frame(3);
+        StreamerBotEventManager.jumpLastFrame = 0;
+        Engine.Frame(10);
+        Assert.True(Player(1).transform.position.y > 1f);
+    }
+
+    [Fact]
     public void AHazardKillsAndTheDeathClipRespawnsThePlayerWithOneMoreDeath()
     {
         StartExample();

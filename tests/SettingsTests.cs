@@ -46,7 +46,16 @@ public class SettingsTests : GameTest
             GameObject fog = Make("Fog Setting");
             fog.AddComponent<Toggle>();
             fog.AddComponent<Setting>().pref = "settingReduceFog";
+            GameObject lights = Make("Lighting Setting");
+            lights.AddComponent<Toggle>();
+            lights.AddComponent<Setting>().pref = "settingLighting";
         });
+        Engine.Frame();
+        Setting lighting = Find<Setting>("Lighting Setting");
+        Assert.True(lighting.GetComponent<Toggle>().isOn);
+        lighting.ToggleToggle();
+        Assert.Equal(0, StatisticsManager.PlayerPrefs.GetInt("settingLighting"));
+
         Setting setting = Find<Setting>("Fog Setting");
         setting.ToggleToggle();
         Engine.Frame();
