@@ -44,7 +44,7 @@ public class AchievementTests : GameTest
     }
 
     [Fact]
-    public void NeverMagnetizeFailsOnceAPlayerMagnetizesWhileTheTimeConditionPassesAtTheEnd()
+    public void NeverUsedConditionsFailOnceUsedWhileTheTimeConditionPassesAtTheEnd()
     {
         StartLevelWith(() =>
         {
@@ -55,7 +55,15 @@ public class AchievementTests : GameTest
             Achievement slow = Make("Slow");
             slow.timeCondition = true;
             slow.timeLimit = 0.1f;
+            PuzzleTests.Plate();
+            Achievement noButton = Make("NoButton");
+            noButton.buttonCondition = true;
+            noButton.buttons.Add(GameObject.Find("Plate").GetComponent<ButtonBehavior>());
+            Achievement noToggle = Make("NoToggle");
+            noToggle.toggleCondition = true;
+            noToggle.toggles.Add(PuzzleTests.Toggle(new Vector2(-8, 0.5f)));
         });
+        Engine.Seconds(0.3f);
         Player(1).transform.position = new Vector2(14.5f, 0.45f);
         Engine.Frame(2);
         Engine.Hold(KeyCode.E);
@@ -72,6 +80,8 @@ public class AchievementTests : GameTest
         Assert.Equal(1, StatisticsManager.PlayerPrefs.GetInt("Fast"));
         Assert.Equal(0, StatisticsManager.PlayerPrefs.GetInt("Slow"));
         Assert.Equal(0, StatisticsManager.PlayerPrefs.GetInt("NoMagnet"));
+        Assert.Equal(0, StatisticsManager.PlayerPrefs.GetInt("NoButton"));
+        Assert.Equal(1, StatisticsManager.PlayerPrefs.GetInt("NoToggle"));
     }
 
     [Fact]

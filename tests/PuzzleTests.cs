@@ -18,7 +18,7 @@ public class PuzzleTests : GameTest
     }
 
     /// <summary>A plate under player 1, and a panel it moves from (0, 5) to (0, 8).</summary>
-    static void Plate()
+    internal static void Plate()
     {
         GameObject plate = Trigger("Plate", new Vector2(2, 0.1f), new Vector2(1, 1));
         Scenes.Make("Plate Animations", plate.transform).AddComponent<Animator>();
@@ -36,7 +36,7 @@ public class PuzzleTests : GameTest
         panel.activated = new Vector2(0, 8);
     }
 
-    static ToggleBehavior Toggle(Vector2 center)
+    internal static ToggleBehavior Toggle(Vector2 center)
     {
         GameObject g = Trigger("Toggle", center, new Vector2(1, 1));
         Scenes.Make("Toggle Animations", g.transform).AddComponent<Animator>();
