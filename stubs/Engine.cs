@@ -126,8 +126,6 @@ namespace StandIn
 
         public static void SetDataPath(string folder) => Application.persistentDataPath = folder;
 
-        public static void SetScreen(int width, int height) => Screen.SetResolution(width, height, Screen.fullScreenMode);
-
         /// <summary>Keys (and Mouse0..2) held from the next frame on.</summary>
         public static void Hold(params KeyCode[] keys) => hostKeys = new HashSet<KeyCode>(keys);
 

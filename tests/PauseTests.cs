@@ -35,6 +35,10 @@ public class PauseTests : GameTest
         Assert.False(Menu().paused);
         Assert.Equal(1f, Time.timeScale);
         Assert.False(Cursor.visible);
+
+        Engine.Focus(false);
+        Engine.Frame();
+        Assert.True(Menu().paused);
     }
 
     [Fact]
