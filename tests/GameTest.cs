@@ -53,6 +53,14 @@ public abstract class GameTest
         foreach (string name in names) Engine.AddScene(name, Scenes.Chapter);
     }
 
+    /// <summary>Holds a key for some frames, then lets it go.</summary>
+    protected static void Tap(KeyCode key, int frames = 1)
+    {
+        Engine.Hold(key);
+        Engine.Frame(frames);
+        Engine.Hold();
+    }
+
     protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
     protected static PlayerMovement Player(int number) => Find<PlayerMovement>("Player " + number);

@@ -17,13 +17,6 @@ public class MovementTests : GameTest
         return highest;
     }
 
-    static void Tap(KeyCode key, int frames = 1)
-    {
-        Engine.Hold(key);
-        Engine.Frame(frames);
-        Engine.Hold();
-    }
-
     [Fact]
     public void SpaceJumpsAndTheLandingPlaysItsSoundAndGroundParticles()
     {

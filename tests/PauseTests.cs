@@ -9,9 +9,7 @@ public class PauseTests : GameTest
 
     static void Press(KeyCode key)
     {
-        Engine.Hold(key);
-        Engine.Frame();
-        Engine.Hold();
+        Tap(key);
         Engine.Frame();
     }
 

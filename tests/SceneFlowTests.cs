@@ -8,13 +8,6 @@ using Object = UnityEngine.Object;
 
 public class SceneFlowTests : GameTest
 {
-    static void Press(KeyCode key)
-    {
-        Engine.Hold(key);
-        Engine.Frame();
-        Engine.Hold();
-    }
-
     static void Exit(Action<FadeControl> choose)
     {
         FadeControl fade = Object.FindFirstObjectByType<FadeControl>();
@@ -27,17 +20,17 @@ public class SceneFlowTests : GameTest
     public void NBAndRSkipGoBackAndRestartALevel()
     {
         StartExample();
-        Press(KeyCode.N);
+        Tap(KeyCode.N);
         Engine.Seconds(1.2f);
         Assert.Equal("Statistics Manager Scene, Level 1.2", LoadedScenes());
         Assert.Equal(3600f, StatisticsManager.PlayerPrefs.GetFloat("finalTime"));
 
-        Press(KeyCode.B);
+        Tap(KeyCode.B);
         Engine.Seconds(1.2f);
         Assert.Equal("Statistics Manager Scene, Level 1.1", LoadedScenes());
 
         PlayerMovement before = Player(1);
-        Press(KeyCode.R);
+        Tap(KeyCode.R);
         Engine.Seconds(1.2f);
         Assert.Equal("Statistics Manager Scene, Level 1.1", LoadedScenes());
         Assert.NotSame(before, Player(1));
