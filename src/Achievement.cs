@@ -330,10 +330,12 @@ public class Achievement : MonoBehaviour
 
     bool EvaluateDoNotAllowMagnetCondition()
     {
-        // Looks at every player in the scene each frame, not a configured list.
+        LevelEnd levelEnd = FindFirstObjectByType<LevelEnd>();
+        // Looks at every player in the scene each frame, not a configured list. LevelEnd magnetizes
+        // every player as the level ends, which is not a player's use.
         foreach (PlayerMovement p in FindObjectsByType<PlayerMovement>(FindObjectsSortMode.None))
         {
-            if (p.magnetized)
+            if (p.magnetized && !(levelEnd != null && levelEnd.ending))
             {
                 hasMagnetized = true;
             }

@@ -75,9 +75,9 @@ public class FadeControl : MonoBehaviour
         {
             if (Input.GetKeyDown(KeyCode.N))
             {
-                GameObject.Find("Statistics Manager").GetComponent<StatisticsManager>().timerInProgress = false;
-                // Skipping marks the run with a fixed time of 3600 seconds, so skipped levels can
-                // be told apart from played ones.
+                GameObject.Find("Statistics Manager").GetComponent<StatisticsManager>().timerInProgress = true;
+                // Skipping keeps the timer running from -3600 seconds, so a chapter with a skipped
+                // level ends at an hour or more and records no time.
                 GameObject.Find("Statistics Manager").GetComponent<StatisticsManager>().startTime = -3600f;
                 StatisticsManager.PlayerPrefs.SetFloat("finalTime", 3600f);
                 SetExitToNext();
@@ -85,7 +85,7 @@ public class FadeControl : MonoBehaviour
             }
             if (Input.GetKeyDown(KeyCode.B))
             {
-                GameObject.Find("Statistics Manager").GetComponent<StatisticsManager>().timerInProgress = false;
+                GameObject.Find("Statistics Manager").GetComponent<StatisticsManager>().timerInProgress = true;
                 GameObject.Find("Statistics Manager").GetComponent<StatisticsManager>().startTime = -3600f;
                 StatisticsManager.PlayerPrefs.SetFloat("finalTime", 3600f);
                 SetExitToPrevious();

@@ -163,9 +163,9 @@ public class PauseMenuManager : MonoBehaviour
 	public void FadeOutToNext()
 	{
 		Pause();
-		// Skipping stops the timer and records a final time of 3600, presumably so a skipped level
-		// cannot count as a fast run.
-		GameObject.Find("Statistics Manager").GetComponent<StatisticsManager>().timerInProgress = false;
+		// Skipping keeps the timer running from -3600 and records a final time of 3600, so a chapter
+		// with a skipped level cannot count as a fast run.
+		GameObject.Find("Statistics Manager").GetComponent<StatisticsManager>().timerInProgress = true;
 		GameObject.Find("Statistics Manager").GetComponent<StatisticsManager>().startTime = -3600;
 		StatisticsManager.PlayerPrefs.SetFloat("finalTime", 3600);
 		FindFirstObjectByType<FadeControl>().SetExitToNext();

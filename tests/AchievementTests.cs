@@ -85,6 +85,20 @@ public class AchievementTests : GameTest
     }
 
     [Fact]
+    public void ANoMagnetAchievementUnlocksAtTheEndWhenNobodyMagnetized()
+    {
+        StartLevelWith(() => Make("NoMagnet").doNotAllowMagnetismCondition = true);
+        Engine.Frame(5);
+        Assert.Equal(0, StatisticsManager.PlayerPrefs.GetInt("NoMagnet"));
+
+        Player(1).transform.position = new Vector2(10, 0.45f);
+        Player(2).transform.position = new Vector2(8, 0.45f);
+        Engine.Frame(5);
+        Assert.True(Player(1).magnetized);
+        Assert.Equal(1, StatisticsManager.PlayerPrefs.GetInt("NoMagnet"));
+    }
+
+    [Fact]
     public void ADeletionIsSeenByOneAchievementOnly()
     {
         StartLevelWith(() =>

@@ -65,6 +65,22 @@ public class StatisticsTests : GameTest
     }
 
     [Fact]
+    public void SkippingAChaptersFirstLevelKeepsItsChapterTime()
+    {
+        StartExample();
+        StatisticsManager.PlayerPrefs.SetFloat("ch1time", 50f);
+        Tap(UnityEngine.KeyCode.N);
+        Engine.Seconds(1.2f);
+        Player(1).transform.position = new UnityEngine.Vector2(10, 0.45f);
+        Player(2).transform.position = new UnityEngine.Vector2(8, 0.45f);
+        Engine.Seconds(3.5f);
+
+        Assert.Equal("Statistics Manager Scene, Chapter 1", LoadedScenes());
+        Assert.Equal(50f, StatisticsManager.PlayerPrefs.GetFloat("ch1time"));
+        Assert.True(StatisticsManager.PlayerPrefs.GetFloat("finalTime") >= 3600f);
+    }
+
+    [Fact]
     public void LegacyPrefsAreConvertedOnceByTypeAndThenDeleted()
     {
         UnityEngine.PlayerPrefs.SetFloat("ch1time", 100f);
