@@ -116,6 +116,7 @@ public class AchievementManager : MonoBehaviour
         // These need to be reset to get the stats upon an Assembly reload in the Editor.
         m_bRequestedStats = false;
         m_bStatsValid = false;
+        m_ulTickCountGameStart = Time.time;
     }
 
     void Update()
@@ -187,8 +188,12 @@ public class AchievementManager : MonoBehaviour
             SteamUserStats.SetStat("NumLosses", m_nTotalNumLosses);
             SteamUserStats.SetStat("FeetTraveled", m_flTotalFeetTraveled);
             SteamUserStats.SetStat("MaxFeetTraveled", m_flMaxFeetTraveled);
-            // Adds this session's distance and time to the running average that Steam keeps.
+            // Adds the distance and time since the last store to the running average that Steam
+            // keeps, then starts counting both again so neither is added twice.
+            m_flGameDurationSeconds = Time.time - m_ulTickCountGameStart;
             SteamUserStats.UpdateAvgRateStat("AverageSpeed", m_flGameFeetTraveled, m_flGameDurationSeconds);
+            m_flGameFeetTraveled = 0;
+            m_ulTickCountGameStart = Time.time;
 
             // Reads back the average that Steam computed, for display.
             SteamUserStats.GetStat("AverageSpeed", out m_flAverageSpeed);
@@ -202,7 +207,7 @@ public class AchievementManager : MonoBehaviour
 
     public void AddDistanceTraveled(float flDistance)
     {
-        // Counts only this session; it is uploaded through the AverageSpeed stat.
+        // Counts only since the last store; it is uploaded through the AverageSpeed stat.
         m_flGameFeetTraveled += flDistance;
     }
 

@@ -130,6 +130,7 @@ public class AchievementTests : GameTest
         try
         {
             StartLevelWith(() => Scenes.Make("Steam Test").AddComponent<SteamTest>());
+            Find<AchievementManager>("Statistics Manager").AddDistanceTraveled(100);
             Engine.Frame(5);
         }
         finally
@@ -145,6 +146,13 @@ public class AchievementTests : GameTest
         Assert.Contains("StoreStats - success", log);
         Assert.Contains("Achievement 'achievementChapter1' unlocked!", log);
         Assert.Contains(System.Environment.UserName, log);
+
+        Engine.Seconds(1f);
+        Find<AchievementManager>("Statistics Manager").AddDistanceTraveled(500);
+        Engine.Frame();
+        Assert.True(SteamUserStats.GetAchievement("achievementChapter4", out achieved) && achieved);
+        SteamUserStats.GetStat("AverageSpeed", out float speed);
+        Assert.Equal(600f / Time.time, speed, 0);
 
         Find<AchievementManager>("Statistics Manager").ShowBanner("Hello", "A banner");
         Engine.Frame();

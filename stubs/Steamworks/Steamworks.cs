@@ -61,6 +61,7 @@ namespace Steamworks
         internal static readonly Queue<object> queued = new Queue<object>();
         internal static readonly Dictionary<string, object> stats = new Dictionary<string, object>();
         internal static readonly Dictionary<string, bool> achievements = new Dictionary<string, bool>();
+        internal static readonly Dictionary<string, (double count, double length)> rates = new Dictionary<string, (double, double)>();
 
         internal static ulong GameId => (ulong)new CGameID(SteamUtils.GetAppID());
 
@@ -70,6 +71,7 @@ namespace Steamworks
             queued.Clear();
             stats.Clear();
             achievements.Clear();
+            rates.Clear();
             SteamManager.Initialized = false;
         }
     }
@@ -137,10 +139,13 @@ namespace Steamworks
             return true;
         }
 
-        /// <summary>Keeps count per second of the session as the stat's value.</summary>
+        /// <summary>Adds the session to the stat's totals and keeps their count per second as the stat's value.</summary>
         public static bool UpdateAvgRateStat(string name, float countThisSession, double sessionLength)
         {
-            if (sessionLength > 0) SteamState.stats[name] = (float)(countThisSession / sessionLength);
+            SteamState.rates.TryGetValue(name, out var total);
+            total = (total.count + countThisSession, total.length + sessionLength);
+            SteamState.rates[name] = total;
+            if (total.length > 0) SteamState.stats[name] = (float)(total.count / total.length);
             return true;
         }
 
