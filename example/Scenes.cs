@@ -194,6 +194,7 @@ public static class Scenes
         follow.LeftLimit = -50; follow.RightLimit = 50; follow.LowerLimit = -50; follow.UpperLimit = 50;
         follow.ZOffset = -10;
         follow.smoothTime = 0.3f;
+        follow.maxSpeed = 20;
         follow.multiplier = 1.5f;
         follow.speed = 1;
         follow.magnetize = Key("e");

@@ -77,6 +77,7 @@ public class CameraFollow : MonoBehaviour
         if (objectsToFollowList.Count == 0)
         {
             this.enabled = false;
+            return;
         }
 
         if (!staticCamera)
@@ -211,7 +212,7 @@ public class CameraFollow : MonoBehaviour
             // The damping starts from the rigidbody's velocity each frame.
             Vector3 vel = rb.linearVelocity;
 
-            transform.position = Vector3.SmoothDamp(transform.position, sumPosition, ref vel, smoothTime, maxSpeed = Mathf.Infinity, Time.deltaTime);
+            transform.position = Vector3.SmoothDamp(transform.position, sumPosition, ref vel, smoothTime, maxSpeed, Time.deltaTime);
             // Offsets are added before clamping, so the limits bound the final position. Z always
             // comes from ZOffset.
             transform.position = new Vector3(Mathf.Clamp(transform.position.x + XOffset, LeftLimit, RightLimit), Mathf.Clamp(transform.position.y + YOffset, LowerLimit, UpperLimit), ZOffset);
@@ -255,7 +256,7 @@ public class CameraFollow : MonoBehaviour
             else
             {
 
-                check = Mathf.Abs(o.transform.position.x * 1.1f - transform.position.x);
+                check = Mathf.Abs((o.transform.position.x - transform.position.x) * 1.1f);
                 if (check > newSizeX)
                 {
                     newSizeX = check;
@@ -274,7 +275,7 @@ public class CameraFollow : MonoBehaviour
             else
             {
 
-                check = Mathf.Abs(o.transform.position.y * 1.1f - transform.position.y);
+                check = Mathf.Abs((o.transform.position.y - transform.position.y) * 1.1f);
                 if (check > newSizeY)
                 {
                     newSizeY = check;

@@ -39,6 +39,20 @@ public class CameraTests : GameTest
         Player(2).transform.position = new Vector2(-25, 0.45f);
         Engine.Seconds(2f);
         Assert.True(Camera.main.orthographicSize > 6.1f);
+
+        follow.RightLimit = 500;
+        follow.maxSpeed = 1;
+        Scenes.Box(Scenes.Make("Far Ground", null, new Vector2(200, -0.5f)), new Vector2(10, 1), false, Scenes.GroundLayer);
+        for (int n = 1; n <= 2; n++)
+        {
+            Player(n).body.linearVelocity = Vector2.zero;
+            Player(n).transform.position = new Vector2(200, 0.45f);
+        }
+        Camera.main.transform.position = new Vector3(190, 0.45f, -10);
+        Camera.main.orthographicSize = 6f;
+        Engine.Seconds(1f);
+        Assert.InRange(Camera.main.transform.position.x, 190f, 190.2f);
+        Assert.Equal(6f, Camera.main.orthographicSize, 1);
     }
 
     static void FreeCameraScene()
