@@ -24,10 +24,15 @@ public class FragmentLauncher : MonoBehaviour
     public float despawnTime;
 
     private Rigidbody2D rb;
-    private Vector2 startingPos;
+    private Dictionary<Transform, Vector3> startingPos = new Dictionary<Transform, Vector3>();
 
     private void Start()
     {
+        // Each fragment's place before the launch, where ResetFragments puts it back.
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            startingPos[transform.GetChild(i)] = transform.GetChild(i).position;
+        }
         OnFragmentLaunch();
     }
 
@@ -149,9 +154,7 @@ public class FragmentLauncher : MonoBehaviour
 
             fragment.gravityScale = gravityScale;
 
-            // startingPos is never assigned here, so every fragment is placed at its default
-            // value.
-            fragment.transform.SetPositionAndRotation(startingPos, Quaternion.identity);
+            fragment.transform.SetPositionAndRotation(startingPos[fragment.transform], Quaternion.identity);
         }
     }
 }

@@ -54,7 +54,11 @@ public class LevelTests : GameTest
         Assert.True(FramesUntil(() => animator.GetBool("respawning")));
         Engine.Hold();
         Engine.Frame();
-        Assert.NotNull(Object.FindFirstObjectByType<FragmentLauncher>());
+        FragmentLauncher fragments = Object.FindFirstObjectByType<FragmentLauncher>();
+        Vector3 deathPlace = fragments.transform.position;
+        Engine.Frame(5);
+        fragments.ResetFragments();
+        Assert.Equal(deathPlace, fragments.transform.GetChild(3).position);
 
         Engine.Seconds(1.5f);
         Assert.Equal(1, StatisticsManager.levelDeaths);
