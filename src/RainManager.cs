@@ -133,8 +133,10 @@ public class RainManager : MonoBehaviour
         int count = 0;
         while (true)
         {
+            // A list that no ray hit this frame gives no splash of its kind.
+            if (rainHitPoints.Count != 0)
             {
-                int index = Random.Range(0, rainHitPoints.Count - 1);
+                int index = Random.Range(0, rainHitPoints.Count);
                 Vector2 pos = rainHitPoints[index % rainHitPoints.Count];
                 // Side splashes are turned -90° and moved 0.5 right so they face the wall they
                 // hit.
@@ -147,8 +149,9 @@ public class RainManager : MonoBehaviour
 
             yield return new WaitForSeconds(frequency / 100f);
 
+            if (rainHitPointsVertical.Count != 0)
             {
-                int index = Random.Range(0, rainHitPointsVertical.Count - 1);
+                int index = Random.Range(0, rainHitPointsVertical.Count);
                 Vector2 pos = rainHitPointsVertical[index % rainHitPointsVertical.Count];
                 GameObject go = Instantiate(splash, pos + Vector2.up * 0.5f,
                     Quaternion.Euler(0f, 0f, 0f), transform);

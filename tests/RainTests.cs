@@ -62,5 +62,10 @@ public class RainTests : GameTest
 
         Engine.Seconds(58f);
         Assert.True(GameObject.Find("Lightning").GetComponent<Animator>().GetBool("lightning"));
+
+        Scenes.Box(Scenes.Make("Cover", null, new Vector2(0, 20)), new Vector2(60, 1), false, Scenes.GroundLayer);
+        Engine.Seconds(1.5f);
+        Assert.Empty(rain.rainHitPoints);
+        Assert.Equal(21f, rain.transform.GetChild(rain.transform.childCount - 1).position.y);
     }
 }
