@@ -99,6 +99,11 @@ public class PuzzleTests : GameTest
         Engine.Seconds(0.6f);
         Assert.Equal(ToggleBehavior.ToggleState.inactive, toggleBehavior.state);
         Assert.Equal(5f, stakeTransform.position.y, 3);
+        Rigidbody2D stakeBody = stakeTransform.GetComponent<Rigidbody2D>();
+        stakeBody.linearVelocity = new Vector2(0, 1);
+        Engine.Frame(3);
+        Assert.Equal(new Vector2(0, 1), GameObject.Find("Rider").GetComponent<Rigidbody2D>().linearVelocity);
+        stakeBody.linearVelocity = Vector2.zero;
 
         var setter = stakeTransform.GetComponent<StakeValueSetter>();
         stakeTransform.GetComponent<Stake>().enabled = false;
