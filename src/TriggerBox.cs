@@ -12,8 +12,17 @@ public class TriggerBox : MonoBehaviour
     public bool dontLoseTrackOfObjects;
     public float rememberObjectsForSeconds;
 
+    private Dictionary<GameObject, Coroutine> removals = new Dictionary<GameObject, Coroutine>();
+
     private void OnTriggerEnter2D(Collider2D collision)
     {
+        // Coming back before a pending removal is due cancels it.
+        if (removals.TryGetValue(collision.gameObject, out Coroutine removal))
+        {
+            StopCoroutine(removal);
+            removals.Remove(collision.gameObject);
+        }
+
         // Skipping already-listed objects keeps each one in the list only once.
         if (objectsInTrigger.Contains(collision.gameObject) == false)
         {
@@ -32,7 +41,7 @@ public class TriggerBox : MonoBehaviour
         {
             if (tagsToTrack.Contains(collision.gameObject.tag) || namesToTrack.Contains(collision.gameObject.name))
             {
-                StartCoroutine(RemoveObject(collision.gameObject));
+                removals[collision.gameObject] = StartCoroutine(RemoveObject(collision.gameObject));
             }
         }
     }
@@ -45,5 +54,6 @@ public class TriggerBox : MonoBehaviour
     {
         yield return new WaitForSeconds(rememberObjectsForSeconds);
         objectsInTrigger.Remove(obj);
+        removals.Remove(obj);
     }
 }

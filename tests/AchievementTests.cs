@@ -41,6 +41,14 @@ public class AchievementTests : GameTest
         Assert.Equal("Fade", banner.GetComponent<Canvas>().sortingLayerName);
         Engine.Seconds(20.5f);
         Assert.Null(GameObject.Find("achievementSpecial01"));
+
+        TriggerBox box = Find<TriggerBox>("Zone");
+        box.rememberObjectsForSeconds = 0.5f;
+        Player(1).transform.position = new Vector2(3, 0.45f);
+        Engine.Frame(3);
+        Player(1).transform.position = new Vector2(6, 0.45f);
+        Engine.Seconds(1f);
+        Assert.Contains(Player(1).gameObject, box.objectsInTrigger);
     }
 
     [Fact]
