@@ -53,7 +53,8 @@ public class StatisticsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Play time collects in the static field and is only written back here and in ResetAllPrefs.
+    /// Play time collects in the static field, which ChapterListener also writes into the save
+    /// that Update stores every frame.
     /// </summary>
     private void OnApplicationQuit()
     {
@@ -334,6 +335,7 @@ public class StatisticsManager : MonoBehaviour
 
             // Play time only grows on scenes whose names start with "Level".
             timeSpentInLevels += Time.deltaTime;
+            PlayerPrefs.SetFloat("timeSpentInLevels", timeSpentInLevels);
         }
     }
 

@@ -43,6 +43,7 @@ public class StatisticsTests : GameTest
         Assert.True(Find<StatisticsManager>("Statistics Manager").timerInProgress);
 
         Engine.Seconds(2f);
+        Assert.InRange(Saved().GetFloat("timeSpentInLevels"), 1.9f, 2.1f);
         FadeControl fade = UnityEngine.Object.FindFirstObjectByType<FadeControl>();
         fade.SetExitToSpecified(2);
         fade.FadeOut();
