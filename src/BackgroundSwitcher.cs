@@ -41,13 +41,13 @@ public class BackgroundSwitcher : MonoBehaviour
         {
             chapter5.SetActive(false);
         }
-        // Substring throws on names shorter than 7 or 9 characters, and the catch then falls
-        // through to the default background.
+        // Substring throws on names shorter than 7 characters, and the catch then falls through
+        // to the default background.
         try
         {
             // "Level 1" also matches "Level 10" and so on, so order and naming matter when levels
             // are added.
-            if (MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 7) == "Level 1" || MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 9) == "Chapter 1")
+            if (MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 7) == "Level 1" || MusicManager.GetActiveSceneNotStatistics().name.StartsWith("Chapter 1"))
             {
                 if (chapter1 != null)
                 {
@@ -57,7 +57,7 @@ public class BackgroundSwitcher : MonoBehaviour
                 // all.
                 return;
             }
-            if (MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 7) == "Level 2" || MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 9) == "Chapter 2")
+            if (MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 7) == "Level 2" || MusicManager.GetActiveSceneNotStatistics().name.StartsWith("Chapter 2"))
             {
                 if (chapter2 != null)
                 {
@@ -65,7 +65,7 @@ public class BackgroundSwitcher : MonoBehaviour
                 }
                 return;
             }
-            if (MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 7) == "Level 3" || MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 9) == "Chapter 3")
+            if (MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 7) == "Level 3" || MusicManager.GetActiveSceneNotStatistics().name.StartsWith("Chapter 3"))
             {
                 if (chapter3 != null)
                 {
@@ -73,12 +73,19 @@ public class BackgroundSwitcher : MonoBehaviour
                 }
                 return;
             }
-            // Chapter 5 has no case here, so those scenes get the default background.
-            if (MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 7) == "Level 4" || MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 9) == "Chapter 4")
+            if (MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 7) == "Level 4" || MusicManager.GetActiveSceneNotStatistics().name.StartsWith("Chapter 4"))
             {
                 if (chapter4 != null)
                 {
                     chapter4.SetActive(true);
+                }
+                return;
+            }
+            if (MusicManager.GetActiveSceneNotStatistics().name.Substring(0, 7) == "Level 5" || MusicManager.GetActiveSceneNotStatistics().name.StartsWith("Chapter 5"))
+            {
+                if (chapter5 != null)
+                {
+                    chapter5.SetActive(true);
                 }
                 return;
             }

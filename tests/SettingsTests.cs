@@ -137,6 +137,30 @@ public class SettingsTests : GameTest
         Assert.NotNull(GameObject.Find("Buttons"));
     }
 
+    static void Backgrounds()
+    {
+        var backgrounds = Make("Backgrounds").AddComponent<BackgroundSwitcher>();
+        backgrounds.defaultBackground = Make("Default Background");
+        backgrounds.chapter2 = Make("Chapter 2 Background");
+        backgrounds.chapter5 = Make("Chapter 5 Background");
+    }
+
+    [Fact]
+    public void ChapterFiveAndShortLevelNamesGetTheirChaptersBackground()
+    {
+        Engine.AddScene("Level 5.1", Backgrounds);
+        Engine.AddScene("Level 2", Backgrounds);
+        Engine.Start(0);
+        Engine.Frame();
+        Assert.NotNull(GameObject.Find("Chapter 5 Background"));
+        Assert.Null(GameObject.Find("Default Background"));
+
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Level 2");
+        Engine.Frame(2);
+        Assert.NotNull(GameObject.Find("Chapter 2 Background"));
+        Assert.Null(GameObject.Find("Default Background"));
+    }
+
     static MobileButton Button(string name) => Make(name).AddComponent<MobileButton>();
 
     [Fact]
