@@ -92,7 +92,8 @@ public class Achievement : MonoBehaviour
 
         if (deleterCondition)
         {
-            deleterConditionSatisfied = EvaluateDeleterCondition();
+            // A deletion stays counted until the other conditions hold too.
+            deleterConditionSatisfied |= EvaluateDeleterCondition();
         }
 
         if (timeCondition)
@@ -388,7 +389,7 @@ public class Achievement : MonoBehaviour
 
     /// <summary>
     /// Treats the deleter's flag as a one-shot event and clears it, so this is true only in the
-    /// frame it is consumed.
+    /// frame it is consumed; Update keeps the result.
     /// </summary>
     bool EvaluateDeleterCondition()
     {

@@ -11,7 +11,7 @@ public class ChapterButton : MonoBehaviour
     public int chapterNumber;
 
     public bool continueButton;
-    public Color textColor = new Color(255, 255, 255, 100);
+    public Color textColor = new Color(1f, 1f, 1f, 100f / 255f);
 
     Button button;
     TextMeshProUGUI buttonText;

@@ -88,6 +88,7 @@ public class Collectible : MonoBehaviour
 
 	private void Collect()
 	{
+		collected = true;
 		Destroy(GetComponent<BoxCollider2D>());
 		GetComponent<Animator>().enabled = true;
 		GetComponent<Animator>().SetBool("collected", true);

@@ -79,6 +79,8 @@ public class CollectibleDisplay : MonoBehaviour
     /// </summary>
     public string FormatAsTime(float timeInSeconds)
     {
+        // Rounding to centiseconds first carries 59.996 into "1:00.00" instead of "0:59.100".
+        timeInSeconds = Mathf.Round(timeInSeconds * 100f) / 100f;
         int hours = Mathf.FloorToInt(timeInSeconds / 60);
         int seconds = (int )Mathf.Floor(timeInSeconds - (hours * 60));
         string secondsString = seconds.ToString();

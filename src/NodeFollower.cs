@@ -37,7 +37,11 @@ public class NodeFollower : MonoBehaviour
 		if (active)
 		{
 			SelectNode();
-			MoveTowardsNode();
+			// Reaching the last node clears active, and the camera stays there.
+			if (active)
+			{
+				MoveTowardsNode();
+			}
 		}
 	}
 
@@ -48,7 +52,7 @@ public class NodeFollower : MonoBehaviour
 			lastNode = currentNode;
 
             // Reaching the last node stops movement; the modulo below wraps currentNode back to
-            // the first node.
+            // the first node, which Update no longer moves toward.
             if (nodes.IndexOf(currentNode) == nodes.Count - 1)
             {
                 active = false;

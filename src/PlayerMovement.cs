@@ -836,10 +836,10 @@ public class PlayerMovement : MonoBehaviour
                 foreach (GameObject particle in particleSet)
                 {
                     // Particle prefabs must hold a ParticleSystem inside a child; the prefab root
-                    // is destroyed after 3 seconds.
+                    // is destroyed after 3 seconds, even if this player is gone by then.
                     ParticleSystem particleSystem = Instantiate(particle, transform.position + (Vector3)offset, direction, transform.root).GetComponentInChildren<ParticleSystem>();
                     particleSystem.Play();
-                    StartCoroutine(DestroyInSeconds(particleSystem.transform.parent.gameObject, 3));
+                    Destroy(particleSystem.transform.parent.gameObject, 3);
                 }
             }
         }

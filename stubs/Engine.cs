@@ -65,6 +65,7 @@ namespace StandIn
         static readonly List<MonoBehaviour> pendingAwake = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Object> destroyQueue = new List<Object>();
+        static readonly List<(Object obj, float at)> timedDestroys = new List<(Object, float)>();
         static readonly List<SceneOp> sceneOps = new List<SceneOp>();
         static readonly List<Scheduled> scheduled = new List<Scheduled>();
         static Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
@@ -98,7 +99,7 @@ namespace StandIn
         public static void Reset()
         {
             buildList.Clear(); loaded.Clear(); activeScene = null; building = null; deferDepth = 0;
-            live.Clear(); pendingAwake.Clear(); coroutines.Clear(); destroyQueue.Clear(); sceneOps.Clear(); scheduled.Clear();
+            live.Clear(); pendingAwake.Clear(); coroutines.Clear(); destroyQueue.Clear(); timedDestroys.Clear(); sceneOps.Clear(); scheduled.Clear();
             contacts.Clear(); held.Clear(); heldLast.Clear(); hostKeys.Clear(); axes.Clear(); gamepads.Clear(); guiClicks.Clear();
             mousePosition = Vector3.zero; scrollDelta = pendingScroll = Vector2.zero;
             quitRequested = false; HasQuit = false; frame = 0; fixedAccumulator = 0f; Errors.Clear();
@@ -451,8 +452,16 @@ namespace StandIn
             if (obj != null) destroyQueue.Add(obj);
         }
 
+        /// <summary>Destroys the object at the end of the frame in which t more seconds of scaled time have passed.</summary>
+        internal static void QueueDestroy(Object obj, float t) => timedDestroys.Add((obj, Time.time + t));
+
         static void ProcessDestroys()
         {
+            foreach (var due in timedDestroys.Where(d => Time.time >= d.at - 1e-5f).ToList())
+            {
+                timedDestroys.Remove(due);
+                QueueDestroy(due.obj);
+            }
             while (destroyQueue.Count > 0)
             {
                 var queue = destroyQueue.ToList();

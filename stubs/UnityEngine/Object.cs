@@ -51,6 +51,8 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Engine.QueueDestroy(obj);
 
+        public static void Destroy(Object obj, float t) => Engine.QueueDestroy(obj, t);
+
         public static T FindFirstObjectByType<T>() where T : Object => Engine.FindAll<T>().FirstOrDefault();
 
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => Engine.FindAll<T>().ToArray();
