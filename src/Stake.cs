@@ -64,13 +64,13 @@ public class Stake : MonoBehaviour
             }
         }
 
-        // Every physics step, gives each direct child that has a Rigidbody2D this object's
-        // Rigidbody2D velocity. Deeper descendants are not touched.
+        // Every physics step, adds this object's Rigidbody2D velocity to the velocity of each
+        // direct child that has a Rigidbody2D. Deeper descendants are not touched.
         for (int i = 0; i < transform.childCount; i++)
         {
             if (transform.GetChild(i).gameObject.TryGetComponent<Rigidbody2D>(out Rigidbody2D rb))
             {
-                rb.linearVelocity = this.rb.linearVelocity;
+                rb.linearVelocity += this.rb.linearVelocity;
             }
         }
     }

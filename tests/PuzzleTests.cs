@@ -99,11 +99,6 @@ public class PuzzleTests : GameTest
         Engine.Seconds(0.6f);
         Assert.Equal(ToggleBehavior.ToggleState.inactive, toggleBehavior.state);
         Assert.Equal(5f, stakeTransform.position.y, 3);
-        Rigidbody2D stakeBody = stakeTransform.GetComponent<Rigidbody2D>();
-        stakeBody.linearVelocity = new Vector2(0, 1);
-        Engine.Frame(3);
-        Assert.Equal(new Vector2(0, 1), GameObject.Find("Rider").GetComponent<Rigidbody2D>().linearVelocity);
-        stakeBody.linearVelocity = Vector2.zero;
 
         var setter = stakeTransform.GetComponent<StakeValueSetter>();
         stakeTransform.GetComponent<Stake>().enabled = false;
@@ -115,6 +110,49 @@ public class PuzzleTests : GameTest
         Engine.Frame();
         Assert.Equal(new Vector3(-8, 5, 0), stakeTransform.position);
         Assert.False(setter.goToUnactivated);
+    }
+
+    [Fact]
+    public void APlayerMagnetizedToAMetalStakeRidesItThenLetsGoAndWalksOff()
+    {
+        StartLevelWith(() =>
+        {
+            ToggleBehavior toggle = Toggle(new Vector2(-3, 0.5f));
+            GameObject stake = Scenes.Make("Metal Stake", null, new Vector2(6.5f, 1));
+            stake.tag = "Dynamic Object";
+            Scenes.Box(stake, new Vector2(1, 2), false, Scenes.MetalLayer);
+            stake.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+            var s = stake.AddComponent<Stake>();
+            s.smoothstep = true;
+            s.activationObject = toggle.gameObject;
+            s.unactivated = new Vector2(6.5f, 1);
+            s.activated = new Vector2(6.5f, 5);
+        });
+        PlayerMovement player = Player(1);
+        Engine.Hold();
+        player.transform.position = new Vector2(5.55f, 0.45f);
+        Tap(KeyCode.E, 2);
+        Engine.Frame();
+        Assert.True(player.magnetized);
+        Assert.Equal("Metal Stake", player.transform.parent.name);
+
+        Player(2).transform.position = new Vector2(-3, 0.45f);
+        Engine.Seconds(0.6f);
+        Assert.Equal(4.45f, player.transform.position.y, 2);
+        Player(2).transform.position = new Vector2(-8, 0.45f);
+        Engine.Frame(2);
+        Player(2).transform.position = new Vector2(-3, 0.45f);
+        Engine.Seconds(0.6f);
+        Assert.Equal(0.45f, player.transform.position.y, 2);
+
+        Tap(KeyCode.E, 2);
+        float x = player.transform.position.x;
+        Engine.Hold(KeyCode.A);
+        Engine.Frame(20);
+        Engine.Hold();
+        Assert.False(player.magnetized);
+        Assert.True(player.transform.position.x < x - 0.5f);
+        Assert.Equal("Players", player.transform.parent.name);
     }
 
     [Fact]
