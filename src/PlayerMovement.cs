@@ -520,7 +520,7 @@ public class PlayerMovement : MonoBehaviour
     void CeilingTweaks()
     {
         Debug.DrawRay(usefulMethods.GetCorner(collide, 0.05f, 1), Vector2.up * ceilingCheckDistance, Color.blue);
-        if(!Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, 1), Vector2.up, ceilingCheckDistance, (int)metalInteraction.metal) && metalInteraction.MagnetizedToCeiling() && magnetized && !IsPhysicallyGrounded())
+        if(!Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, 1), Vector2.up, ceilingCheckDistance, metalInteraction.metal) && metalInteraction.MagnetizedToCeiling() && magnetized && !IsPhysicallyGrounded())
         {
             // While stuck to a metal ceiling with nothing above the top corner, the player is
             // lifted ceilingIncrement per physics step to stay pressed against it.
@@ -652,9 +652,9 @@ public class PlayerMovement : MonoBehaviour
     {
         foreach (LayerMask type in ground)
         {
-            RaycastHit2D hitLeft = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, -1), Vector2.down, groundCheckDistance, (int)type);
-            RaycastHit2D hitRight = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, -1), Vector2.down, groundCheckDistance, (int)type);
-            RaycastHit2D hitCenter = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, -1), Vector2.down, groundCheckDistance, (int)type);
+            RaycastHit2D hitLeft = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, -1), Vector2.down, groundCheckDistance, type);
+            RaycastHit2D hitRight = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, -1), Vector2.down, groundCheckDistance, type);
+            RaycastHit2D hitCenter = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, -1), Vector2.down, groundCheckDistance, type);
 
             if (hitLeft || hitRight || hitCenter)
             {
@@ -674,9 +674,9 @@ public class PlayerMovement : MonoBehaviour
     {
         foreach (LayerMask type in ground)
         {
-            RaycastHit2D hitLeft = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, (int)type);
-            RaycastHit2D hitRight = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, (int)type);
-            RaycastHit2D hitCenter = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, (int)type);
+            RaycastHit2D hitLeft = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, type);
+            RaycastHit2D hitRight = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, type);
+            RaycastHit2D hitCenter = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, type);
             Debug.DrawRay(usefulMethods.GetCorner(collide, 0, -1), Vector2.down * groundCheckDistance * lengthyGroundedMultiplier);
 
             if (hitLeft || hitRight || hitCenter)
@@ -699,13 +699,13 @@ public class PlayerMovement : MonoBehaviour
     /// </summary>
     public bool GroundDirectlyBelow()
     {
-        RaycastHit2D hitLeftNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, (int)ground[1]);
-        RaycastHit2D hitCenterNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, (int)ground[1]);
-        RaycastHit2D hitRightNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, (int)ground[1]);
+        RaycastHit2D hitLeftNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, ground[1]);
+        RaycastHit2D hitCenterNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, ground[1]);
+        RaycastHit2D hitRightNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, ground[1]);
 
-        RaycastHit2D hitLeftMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, (int)ground[2]);
-        RaycastHit2D hitCenterMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, (int)ground[2]);
-        RaycastHit2D hitRightMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, (int)ground[2]);
+        RaycastHit2D hitLeftMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, ground[2]);
+        RaycastHit2D hitCenterMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, ground[2]);
+        RaycastHit2D hitRightMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, -1), Vector2.down, groundCheckDistance * lengthyGroundedMultiplier / 4, ground[2]);
 
         bool normalGround = hitLeftNormal || hitCenterNormal || hitRightNormal;
         bool magneticGround = hitLeftMetal || hitCenterMetal || hitRightMetal;
@@ -719,13 +719,13 @@ public class PlayerMovement : MonoBehaviour
     /// </summary>
     public bool GroundDirectlyAbove()
     {
-        RaycastHit2D hitLeftNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, 1), Vector2.up, groundCheckDistance * 3, (int)ground[1]);
-        RaycastHit2D hitCenterNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, 1), Vector2.up, groundCheckDistance * 3, (int)ground[1]);
-        RaycastHit2D hitRightNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, 1), Vector2.up, groundCheckDistance * 3, (int)ground[1]);
+        RaycastHit2D hitLeftNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, 1), Vector2.up, groundCheckDistance * 3, ground[1]);
+        RaycastHit2D hitCenterNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, 1), Vector2.up, groundCheckDistance * 3, ground[1]);
+        RaycastHit2D hitRightNormal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, 1), Vector2.up, groundCheckDistance * 3, ground[1]);
 
-        RaycastHit2D hitLeftMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, 1), Vector2.up, groundCheckDistance * 3, (int)ground[3]);
-        RaycastHit2D hitCenterMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, 1), Vector2.up, groundCheckDistance * 3, (int)ground[3]);
-        RaycastHit2D hitRightMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, 1), Vector2.up, groundCheckDistance * 3, (int)ground[3]);
+        RaycastHit2D hitLeftMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, 1), Vector2.up, groundCheckDistance * 3, ground[3]);
+        RaycastHit2D hitCenterMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, 1), Vector2.up, groundCheckDistance * 3, ground[3]);
+        RaycastHit2D hitRightMetal = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, 1), Vector2.up, groundCheckDistance * 3, ground[3]);
 
         bool normalGround = hitLeftNormal || hitCenterNormal || hitRightNormal;
         bool magneticGround = hitLeftMetal || hitCenterMetal || hitRightMetal;
@@ -741,9 +741,9 @@ public class PlayerMovement : MonoBehaviour
     /// </summary>
     public bool IsCeilinged()
     {
-        RaycastHit2D hitLeft = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, 0.95f), Vector2.up, groundCheckDistance, (int)ground[0]);
-        RaycastHit2D hitRight = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, 0.95f), Vector2.up, groundCheckDistance, (int)ground[0]);
-        RaycastHit2D hitCenter = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, 0.95f), Vector2.up, groundCheckDistance, (int)ground[0]);
+        RaycastHit2D hitLeft = Physics2D.Raycast(usefulMethods.GetCorner(collide, -1, 0.95f), Vector2.up, groundCheckDistance, ground[0]);
+        RaycastHit2D hitRight = Physics2D.Raycast(usefulMethods.GetCorner(collide, 1, 0.95f), Vector2.up, groundCheckDistance, ground[0]);
+        RaycastHit2D hitCenter = Physics2D.Raycast(usefulMethods.GetCorner(collide, 0, 0.95f), Vector2.up, groundCheckDistance, ground[0]);
         Debug.DrawRay(usefulMethods.GetCorner(collide, 0.1f, 1), 1.5f * groundCheckDistance * Vector2.up, Color.blue);
 
         if(hitLeft || hitRight || hitCenter)

@@ -310,7 +310,7 @@ public class StatisticsManager : MonoBehaviour
         {
             // Subtracting 48 turns the digit character into its number, so "Chapter 3..." gives 3;
             // only single-digit chapters work.
-            int chapter = (int)formattedSceneName[8] - 48;
+            int chapter = formattedSceneName[8] - 48;
 
             if(timerInProgress)
             {
