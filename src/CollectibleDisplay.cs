@@ -74,21 +74,21 @@ public class CollectibleDisplay : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns whole minutes (kept in hours), then seconds padded to two digits, then centiseconds.
+    /// Returns whole minutes, then seconds padded to two digits, then centiseconds.
     /// Example: 75.5 becomes "1:15.50", and 61.05 becomes "1:01.05".
     /// </summary>
     public string FormatAsTime(float timeInSeconds)
     {
         // Rounding to centiseconds first carries 59.996 into "1:00.00" instead of "0:59.100".
         timeInSeconds = Mathf.Round(timeInSeconds * 100f) / 100f;
-        int hours = Mathf.FloorToInt(timeInSeconds / 60);
-        int seconds = (int )Mathf.Floor(timeInSeconds - (hours * 60));
+        int minutes = Mathf.FloorToInt(timeInSeconds / 60);
+        int seconds = (int)Mathf.Floor(timeInSeconds - (minutes * 60));
         string secondsString = seconds.ToString();
         // Only one-digit values are padded.
         if (secondsString.Length != 2) secondsString = "0" + seconds.ToString();
-        int centiseconds = Mathf.RoundToInt((timeInSeconds - (hours * 60) - seconds) * 100);
+        int centiseconds = Mathf.RoundToInt((timeInSeconds - (minutes * 60) - seconds) * 100);
         string centisecondsString = centiseconds.ToString();
         if (centisecondsString.Length != 2) centisecondsString = "0" + centisecondsString;
-        return hours.ToString() + ":" + secondsString + "." + centisecondsString;
+        return minutes.ToString() + ":" + secondsString + "." + centisecondsString;
     }
 }
