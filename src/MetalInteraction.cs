@@ -108,7 +108,7 @@ public class MetalInteraction : MonoBehaviour
         }
 
         // Stores the previous frame's right-wall state so a change can be detected below.
-        bool weirdAssCeiling = magnetizedToRightWall;
+        bool wasMagnetizedToRightWall = magnetizedToRightWall;
 
         if (wallMagnetism1 || wallMagnetism2 || wallMagnetism3)
         {
@@ -119,7 +119,7 @@ public class MetalInteraction : MonoBehaviour
             magnetizedToRightWall = false;
         }
 
-        if (magnetizedToRightWall != weirdAssCeiling)
+        if (magnetizedToRightWall != wasMagnetizedToRightWall)
         {
             // True on any frame where the right-wall contact changes, whether it was gained or
             // lost.
@@ -130,7 +130,7 @@ public class MetalInteraction : MonoBehaviour
             leftRightWallLastFrame = false;
         }
 
-        bool weirdAssCeiling2 = magnetizedToLeftWall;
+        bool wasMagnetizedToLeftWall = magnetizedToLeftWall;
 
         if (wallMagnetism4 || wallMagnetism5 || wallMagnetism6)
         {
@@ -141,7 +141,7 @@ public class MetalInteraction : MonoBehaviour
             magnetizedToLeftWall = false;
         }
 
-        if (magnetizedToLeftWall != weirdAssCeiling2)
+        if (magnetizedToLeftWall != wasMagnetizedToLeftWall)
         {
             leftLeftWallLastFrame = true;
         }
