@@ -262,22 +262,20 @@ public class PlayerPrefDisplay : MonoBehaviour
 
         int hours = (int)Mathf.Floor(timeInSeconds / 3600f);
         int minutes = (int)Mathf.Floor(timeInSeconds / 60f) - hours * 60;
-        // stringSeconds holds the minutes and stringMinutes the seconds; the return line joins
-        // them in the right order.
-        string stringSeconds = minutes.ToString();
-
-        if (stringSeconds.Length == 1)
-        {
-            stringSeconds = "0" + stringSeconds.ToString();
-        }
-
-        int seconds = (int)Mathf.Floor(timeInSeconds - minutes * 60 - hours * 3600);
-        string stringMinutes = seconds.ToString();
-        
+        string stringMinutes = minutes.ToString();
 
         if (stringMinutes.Length == 1)
         {
-            stringMinutes = "0" + seconds.ToString();
+            stringMinutes = "0" + stringMinutes.ToString();
+        }
+
+        int seconds = (int)Mathf.Floor(timeInSeconds - minutes * 60 - hours * 3600);
+        string stringSeconds = seconds.ToString();
+        
+
+        if (stringSeconds.Length == 1)
+        {
+            stringSeconds = "0" + seconds.ToString();
         }
 
         int milliseconds = Mathf.RoundToInt((timeInSeconds - minutes * 60 - seconds - hours * 3600) * 1000);
@@ -292,7 +290,7 @@ public class PlayerPrefDisplay : MonoBehaviour
             stringMilliseconds = "0" + stringMilliseconds.ToString();
         }
 
-        return hours.ToString() + ":" + stringSeconds.ToString() + ":" + stringMinutes.ToString() + "." + stringMilliseconds;
+        return hours.ToString() + ":" + stringMinutes.ToString() + ":" + stringSeconds.ToString() + "." + stringMilliseconds;
     }
 
     /// <summary>
