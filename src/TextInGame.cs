@@ -13,9 +13,8 @@ public class TextInGame : MonoBehaviour
 	void Start()
 	{
 		string txt = textAsset.text;
-		int cutamount = charactersToCut;
 		// charactersToCut must not exceed the text length, or Substring throws.
-		txt = txt.Substring(cutamount, txt.Length - cutamount);
+		txt = txt.Substring(charactersToCut, txt.Length - charactersToCut);
 
 		GetComponent<TextMeshProUGUI>().text = txt;
 	}
